@@ -338,7 +338,7 @@ internal static unsafe class Module1
    {
       slots(c, device, start, end, now, (cl, index) => Host.report(kind, device, index, cl));
    }
-   static void @lock(ccClient* c, int kind, int device, int start, int end, bool @lock, bool now)
+   static void lockSlots(ccClient* c, int kind, int device, int start, int end, bool @lock, bool now)
    {
       if (of(c).writeEnabled)
          slots(c, device, start, end, now, (cl, index) =>
@@ -385,15 +385,15 @@ internal static unsafe class Module1
    }
    public static void uo(ccClient* c, int device, int start, int end, bool @lock, bool now, int reserved)
    {
-      Module1.@lock(c, Host.router, device, start, end, @lock, now);
+      lockSlots(c, Host.router, device, start, end, @lock, now);
    }
    public static void uj(ccClient* c, int device, int start, int end, bool @lock, bool now, int reserved)
    {
-      Module1.@lock(c, Host.info, device, start, end, @lock, now);
+      lockSlots(c, Host.info, device, start, end, @lock, now);
    }
    public static void ug(ccClient* c, int device, int start, int end, bool @lock, bool now, int reserved)
    {
-      Module1.@lock(c, Host.gpi, device, start, end, @lock, now);
+      lockSlots(c, Host.gpi, device, start, end, @lock, now);
    }
    public static void ui(ccClient* c, int device, int index, bool state, bool now, int reserved)
    {
