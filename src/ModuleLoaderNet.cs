@@ -201,7 +201,7 @@ namespace msclr.interop
          // Module1.vd.
          if ( disposing_ )
          {
-            Module1.vd((void*)_ptr);
+            Module1.vd(_ptr);
          }
          else
          {
@@ -216,11 +216,11 @@ namespace msclr.interop
       private unsafe sbyte* _ptr;
       private unsafe void DestroyPointer()
       {
-          Module1.vd((void*)_ptr);
+          Module1.vd(_ptr);
       }
       private unsafe void FinalizePointer()
       {
-          Module1.vd((void*)_ptr);
+          Module1.vd(_ptr);
       }
    }
 
@@ -569,234 +569,234 @@ namespace BncsClientLibrary
       {
         // Every wrapper passes the stored native pointer c unchanged. The wrappers only convert
         // arguments and have no logic of their own.
-        Module1.uw((ccClient *)c, state);
+        Module1.uw(c, state);
       }
       public void cacheFlush(uint device)
       {
         // The uint arguments are cast to int, so values above int.MaxValue wrap to negative. For
         // example, 4294967295 becomes -1.
-        Module1.uv((ccClient *)c, (int)device);
+        Module1.uv(c, (int)device);
       }
       [return: MarshalAs( UnmanagedType.U1)]
       public bool cacheTest(uint device, uint start, uint end)
       {
         // The native bool result is returned as a one-byte value, as the MarshalAs U1 attribute
         // states.
-        return Module1.ut((ccClient *)c, (int)device, (int)start, (int)end);
+        return Module1.ut(c, (int)device, (int)start, (int)end);
       }
       public void routerPoll(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool now)
       {
-        Module1.uq((ccClient *)c, (int)device, (int)start, (int)end, now);
+        Module1.uq(c, (int)device, (int)start, (int)end, now);
       }
       public void routerPoll(uint device, uint start, uint end)
       {
         // The short overload always passes now = false.
-        Module1.uq((ccClient *)c, (int)device, (int)start, (int)end, false);
+        Module1.uq(c, (int)device, (int)start, (int)end, false);
       }
       public void routerQuery(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool now)
       {
-        Module1.up((ccClient *)c, (int)device, (int)start, (int)end, now);
+        Module1.up(c, (int)device, (int)start, (int)end, now);
       }
       public void routerQuery(uint device, uint start, uint end)
       {
-        Module1.up((ccClient *)c, (int)device, (int)start, (int)end, false);
+        Module1.up(c, (int)device, (int)start, (int)end, false);
       }
       public void routerLock(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool @lock, [MarshalAs( UnmanagedType.U1)]bool now)
       {
         // The final argument is always 0 in these wrappers, and callers cannot set it.
-        Module1.uo((ccClient *)c, (int)device, (int)start, (int)end, @lock, now, 0);
+        Module1.uo(c, (int)device, (int)start, (int)end, @lock, now, 0);
       }
       public void routerLock(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool @lock)
       {
-        Module1.uo((ccClient *)c, (int)device, (int)start, (int)end, @lock, false, 0);
+        Module1.uo(c, (int)device, (int)start, (int)end, @lock, false, 0);
       }
       public void routerFile(uint device)
       {
-        Module1.un((ccClient *)c, (int)device);
+        Module1.un(c, (int)device);
       }
       public void infoPoll(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool now)
       {
-        Module1.ul((ccClient *)c, (int)device, (int)start, (int)end, now);
+        Module1.ul(c, (int)device, (int)start, (int)end, now);
       }
       public void infoPoll(uint device, uint start, uint end)
       {
-        Module1.ul((ccClient *)c, (int)device, (int)start, (int)end, false);
+        Module1.ul(c, (int)device, (int)start, (int)end, false);
       }
       public void infoQuery(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool now)
       {
-        Module1.uk((ccClient *)c, (int)device, (int)start, (int)end, now);
+        Module1.uk(c, (int)device, (int)start, (int)end, now);
       }
       public void infoQuery(uint device, uint start, uint end)
       {
-        Module1.uk((ccClient *)c, (int)device, (int)start, (int)end, false);
+        Module1.uk(c, (int)device, (int)start, (int)end, false);
       }
       public void infoLock(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool @lock, [MarshalAs( UnmanagedType.U1)]bool now)
       {
-        Module1.uj((ccClient *)c, (int)device, (int)start, (int)end, @lock, now, 0);
+        Module1.uj(c, (int)device, (int)start, (int)end, @lock, now, 0);
       }
       public void infoLock(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool @lock)
       {
-        Module1.uj((ccClient *)c, (int)device, (int)start, (int)end, @lock, false, 0);
+        Module1.uj(c, (int)device, (int)start, (int)end, @lock, false, 0);
       }
       public void gpiSwitch(uint device, uint index, [MarshalAs( UnmanagedType.U1)]bool state, [MarshalAs( UnmanagedType.U1)]bool now)
       {
-        Module1.ui((ccClient *)c, (int)device, (int)index, state, now, 0);
+        Module1.ui(c, (int)device, (int)index, state, now, 0);
       }
       public void gpiSwitch(uint device, uint index, [MarshalAs( UnmanagedType.U1)]bool state)
       {
-        Module1.ui((ccClient *)c, (int)device, (int)index, state, false, 0);
+        Module1.ui(c, (int)device, (int)index, state, false, 0);
       }
       public void gpiFile(uint device)
       {
-        Module1.uh((ccClient *)c, (int)device);
+        Module1.uh(c, (int)device);
       }
       public void gpiLock(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool @lock, [MarshalAs( UnmanagedType.U1)]bool now)
       {
-        Module1.ug((ccClient *)c, (int)device, (int)start, (int)end, @lock, now, 0);
+        Module1.ug(c, (int)device, (int)start, (int)end, @lock, now, 0);
       }
       public void gpiLock(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool @lock)
       {
-        Module1.ug((ccClient *)c, (int)device, (int)start, (int)end, @lock, false, 0);
+        Module1.ug(c, (int)device, (int)start, (int)end, @lock, false, 0);
       }
       public void gpiPoll(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool now)
       {
-        Module1.uf((ccClient *)c, (int)device, (int)start, (int)end, now);
+        Module1.uf(c, (int)device, (int)start, (int)end, now);
       }
       public void gpiPoll(uint device, uint start, uint end)
       {
-        Module1.uf((ccClient *)c, (int)device, (int)start, (int)end, false);
+        Module1.uf(c, (int)device, (int)start, (int)end, false);
       }
       public void gpiQuery(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool now)
       {
-        Module1.ue((ccClient *)c, (int)device, (int)start, (int)end, now);
+        Module1.ue(c, (int)device, (int)start, (int)end, now);
       }
       public void gpiQuery(uint device, uint start, uint end)
       {
-        Module1.ue((ccClient *)c, (int)device, (int)start, (int)end, false);
+        Module1.ue(c, (int)device, (int)start, (int)end, false);
       }
       public void revertiveRegister(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool overwrite, PollType pollType)
       {
         // PollType is passed by its numeric value.
-        Module1.ty((ccClient *)c, (int)device, (int)start, (int)end, overwrite, (int)pollType);
+        Module1.ty(c, (int)device, (int)start, (int)end, overwrite, (int)pollType);
       }
       public void revertiveRegister(uint device, uint start, uint end, [MarshalAs( UnmanagedType.U1)]bool overwrite)
       {
         // The short overload defaults pollType to router.
-        Module1.ty((ccClient *)c, (int)device, (int)start, (int)end, overwrite, (int)PollType.router);
+        Module1.ty(c, (int)device, (int)start, (int)end, overwrite, (int)PollType.router);
       }
       public void revertiveRegister(uint device, uint start, uint end)
       {
         // The shortest overload registers with overwrite = true and pollType router.
-        Module1.ty((ccClient *)c, (int)device, (int)start, (int)end, true, (int)PollType.router);
+        Module1.ty(c, (int)device, (int)start, (int)end, true, (int)PollType.router);
       }
       public void revertiveDeregister(uint device, uint start, uint end)
       {
-        Module1.tw((ccClient *)c, (int)device, (int)start, (int)end);
+        Module1.tw(c, (int)device, (int)start, (int)end);
       }
       public void revertiveDeregister(uint device, uint index)
       {
         // The single index goes in as start, with end fixed at 0.
-        Module1.tw((ccClient *)c, (int)device, (int)index, (int)0);
+        Module1.tw(c, (int)device, (int)index, 0);
       }
       public void revertiveDeregister(uint device)
       {
         // Only the device is given here; start and end are both 0.
-        Module1.tw((ccClient *)c, (int)device, (int)0, (int)0);
+        Module1.tw(c, (int)device, 0, 0);
       }
       public void revertiveDeregisterAll()
       {
-        Module1.tv((ccClient *)c);
+        Module1.tv(c);
       }
       [return: MarshalAs( UnmanagedType.U1)]
       public bool connect(IpcType ipc, int ipcOptions)
       {
         // IpcType is cast by value to the native enum, so the two enums must keep the same numeric
         // values.
-        return Module1.tu((ccClient *)c, (ClientInterop.ipcType)ipc, ipcOptions);
+        return Module1.tu(c, (ClientInterop.ipcType)ipc, ipcOptions);
       }
       [return: MarshalAs( UnmanagedType.U1)]
       public bool connect(IpcType ipc)
       {
-        return Module1.tu((ccClient *)c, (ClientInterop.ipcType)ipc, (int)0);
+        return Module1.tu(c, (ClientInterop.ipcType)ipc, 0);
       }
       [return: MarshalAs( UnmanagedType.U1)]
       public bool connect()
       {
         // The default connection uses IpcType.winStd with options 0.
-        return Module1.tu((ccClient *)c, (ClientInterop.ipcType)IpcType.winStd, (int)0);
+        return Module1.tu(c, (ClientInterop.ipcType)IpcType.winStd, 0);
       }
       [return: MarshalAs( UnmanagedType.U1)]
       public bool isConnected()
       {
-        return Module1.tt((ccClient *)c);
+        return Module1.tt(c);
       }
       [return: MarshalAs( UnmanagedType.U1)]
       public bool disconnect()
       {
-        return Module1.ts((ccClient *)c);
+        return Module1.ts(c);
       }
       public void writeEnable([MarshalAs( UnmanagedType.U1)]bool enable)
       {
-        Module1.tr((ccClient *)c, enable);
+        Module1.tr(c, enable);
       }
       [return: MarshalAs( UnmanagedType.U1)]
       public bool isWriteEnabled()
       {
-        return Module1.tq((ccClient *)c);
+        return Module1.tq(c);
       }
       public void setCloseHostOnExit([MarshalAs( UnmanagedType.U1)]bool close)
       {
-        Module1.tp((ccClient *)c, close);
+        Module1.tp(c, close);
       }
       public void setCloseHostOnExit()
       {
         // The parameterless overload passes false.
-        Module1.tp((ccClient *)c, false);
+        Module1.tp(c, false);
       }
       public void resetCounters()
       {
-        Module1.tn((ccClient *)c);
+        Module1.tn(c);
       }
       public void sendBufferCommands()
       {
-        Module1.tk((ccClient *)c);
+        Module1.tk(c);
       }
       public void registerForNetMessage()
       {
-        Module1.tj((ccClient *)c);
+        Module1.tj(c);
       }
       public void deregisterForNetMessage()
       {
-        Module1.ti((ccClient *)c);
+        Module1.ti(c);
       }
       public void flushDatabaseCache(uint device)
       {
-        Module1.tg((ccClient *)c, (int)device);
+        Module1.tg(c, (int)device);
       }
       public void flushDatabaseCache()
       {
         // The parameterless overload passes device 0.
-        Module1.tg((ccClient *)c, (int)0);
+        Module1.tg(c, 0);
       }
       public uint maxDevices()
       {
-        return Module1.tf((ccClient *)c);
+        return Module1.tf(c);
       }
       public uint maxSources()
       {
-        return Module1.te((ccClient *)c);
+        return Module1.te(c);
       }
       public uint maxIndexes()
       {
-        return Module1.td((ccClient *)c);
+        return Module1.td(c);
       }
       public uint maxDatabases()
       {
-        return Module1.tc((ccClient *)c);
+        return Module1.tc(c);
       }
       public uint maxString()
       {
-        return Module1.tb((ccClient *)c);
+        return Module1.tb(c);
       }
       #endregion
 
@@ -910,17 +910,17 @@ namespace std
       [System.Runtime.CompilerServices.SpecialName]
       public static unsafe void InitializeFrom(NativeVectorBuffer* _this_object_, NativeVectorBuffer* _from_object_)
       {
-         *(int *)((nint)_this_object_ + (nint)16) = 0 ;
-         *(int *)((nint)_this_object_ + (nint)20) = 0 ;
-         Module1.ov(_this_object_, false, (uint)0);
+         *(int *)((nint)_this_object_ + 16) = 0 ;
+         *(int *)((nint)_this_object_ + 20) = 0 ;
+         Module1.ov(_this_object_, false, 0);
          // The copy is called with a start of 0 and a count of uint.MaxValue.
-         Module1.ot(_this_object_, _from_object_, (uint)0, uint.MaxValue);
+         Module1.ot(_this_object_, _from_object_, 0, uint.MaxValue);
       }
       [System.Runtime.CompilerServices.SpecialName]
       public static unsafe void Release(NativeVectorBuffer* _this_object_)
       {
          // Release passes true where InitializeFrom passes false to the same call.
-         Module1.ov(_this_object_, true, (uint)0);
+         Module1.ov(_this_object_, true, 0);
       }
    }
    #endregion
