@@ -233,13 +233,10 @@ namespace msclr.interop
       {
          // This allocates an unmanaged, null-terminated UTF-16 copy of the string. A null string
          // yields IntPtr.Zero, and the caller then receives a null char pointer.
-         System.IntPtr _tmp_0 = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(_from_object);
-         {
-            // The caller's pointer aims into memory owned by this handle. It stays valid only
-            // until the handle is disposed.
-            _ip = _tmp_0;
-            *_to_object = (char*)_ip.ToPointer();
-         }
+         _ip = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(_from_object);
+         // The caller's pointer aims into memory owned by this handle. It stays valid only
+         // until the handle is disposed.
+         *_to_object = (char*)_ip.ToPointer();
       }
       void Destroy()
       {
