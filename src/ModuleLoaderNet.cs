@@ -54,7 +54,7 @@ namespace b
    class ModuleLoadExceptionHandlerException
       : ModuleLoadException
    {
-       private System.Exception innerException;
+       private System.Exception nestedException;
        /// <summary>
        /// Placeholders in order: {0} type name, {1} message, {2} primary (inner) exception text,
        /// {3} nested exception text. Changing their order means changing the argument order in
@@ -82,11 +82,11 @@ namespace b
        {
           get
           {
-             return innerException;
+             return nestedException;
           }
           set
           {
-             innerException = value;
+             nestedException = value;
           }
        }
        public override   string ToString() 
