@@ -286,7 +286,7 @@ namespace BncsClientLibrary
       /// The unmanaged variants take an IntPtr for text. The bridge callbacks turn it into a
       /// managed string before any public event fires.
       /// </summary>
-      public delegate void InfoRevertiveDelegateUnmanaged(uint deivce, uint index, System.IntPtr value);
+      public delegate void InfoRevertiveDelegateUnmanaged(uint device, uint index, System.IntPtr value);
       public delegate void InfoRevertiveDelegate(uint device, uint index, string value);
       public delegate void RouterRevertiveDelegate(uint device, uint index, int info);
       public delegate void GPIRevertiveDelegate(uint device, uint index, [MarshalAs( UnmanagedType.U1)]bool state);
