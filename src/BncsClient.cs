@@ -34,7 +34,7 @@ namespace BncsClientLibrary
       #region Constructors
       /// <summary>
       /// Makes the native client and hands it one function pointer for each bridge method. Each
-      /// delegate is kept alive by its GCHandle until vv frees it.
+      /// delegate is kept alive by its GCHandle until Destroy frees it.
       /// </summary>
       public BncsClient()
       {
@@ -66,7 +66,7 @@ namespace BncsClientLibrary
       /// <summary>
       /// Drops the native client before the callbacks it may still call are freed.
       /// </summary>
-      void vv()
+      void Destroy()
       {
          Module1.vb(c);
          Module1.vd(c);

@@ -875,7 +875,7 @@ namespace BncsClientLibrary
       protected virtual void Dispose([MarshalAs( UnmanagedType.U1)]bool disposing_) 
       {
          if (disposing_)
-            vv();
+            Destroy();
       }
       public void Dispose()
       {
