@@ -8,7 +8,7 @@ using Xunit;
 namespace BncsClientLibrary.Tests
 {
    /// <summary>
-   /// Each job through new BncsClient() and the stand-in host; each test keeps to its own devices.
+   /// Each test goes through new BncsClient() and the stand-in host, and keeps to its own devices.
    /// </summary>
    public class BncsClientTests
    {
